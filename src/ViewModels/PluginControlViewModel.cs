@@ -97,7 +97,7 @@ namespace PelroTix.ResourcesStatisticsPlugin.ViewModels
                         try
                         {
                             var dlg = new SaveFileDialog();
-                            dlg.Filter = "csvファイル|*.csv|すべてのファイル|*.csv";
+                            dlg.Filter = "csvファイル|*.csv|すべてのファイル|*.*";
                             dlg.FilterIndex = 0;
                             dlg.RestoreDirectory = false;
                             dlg.CheckPathExists = true;
@@ -152,12 +152,12 @@ namespace PelroTix.ResourcesStatisticsPlugin.ViewModels
                         try
                         {
                             var dlg = new SaveFileDialog();
-                            dlg.Filter = "テキストファイル|*.txt|tsvファイル|*.tsv|すべてのファイル|*.csv";
+                            dlg.Filter = "テキストファイル|*.txt|tsvファイル|*.tsv|すべてのファイル|*.*";
                             dlg.FilterIndex = 0;
                             dlg.RestoreDirectory = false;
                             dlg.CheckPathExists = true;
                             dlg.OverwritePrompt = true;
-                            dlg.Title = "csvエクスポート";
+                            dlg.Title = "tsvエクスポート";
                             if (dlg.ShowDialog() == true)
                             {
                                 // Same flow as the CSV export; the tab passed to CsvExpoter is
