@@ -109,6 +109,13 @@ namespace PelroTix.ResourcesStatisticsPlugin.Tests
                 Assert.Equal(DateTimeAxis.ToDouble(new DateTime(2100, 1, 1, 20, 5, 0)), model.Axes[0].Maximum);
                 Assert.Equal(900, model.Axes[1].Minimum, 6);
                 Assert.Equal(3100, model.Axes[1].Maximum, 6);
+
+                // A later amount above the range widens the value axis with no data update from a view.
+                plugin.UpdateAmount(EResourceType.Steel, 4000);
+
+                Assert.True(SpinWait.SpinUntil(() => model.Axes[1].Maximum > 3100, 5000));
+                Assert.Equal(850, model.Axes[1].Minimum, 6);
+                Assert.Equal(4150, model.Axes[1].Maximum, 6);
             }
         }
 

@@ -156,6 +156,9 @@ namespace PelroTix.ResourcesStatisticsPlugin.ViewModels
                 var cd = subject.Throttle(TimeSpan.FromMilliseconds(100))
                     .Subscribe(amount =>
                     {
+                        // 折れ線の範囲を新しい点から計算し直す
+                        ((IPlotModel)model).Update(true);
+
                         // 描画範囲を調整
                         var minX = Serieses.Min(x => x.Series.MinX);
                         // Throttle runs this only after 100 ms with no new amount, so a burst
@@ -283,6 +286,9 @@ namespace PelroTix.ResourcesStatisticsPlugin.ViewModels
                     this.disposables_.Dispose();
                     this.disposables_ = null;
                 }
+
+                // 設定の変更通知を解除
+                this.settings_.PropertyChanged -= this.settings_PropertyChanged;
             }
 
             // 開放済みフラグを立てる
