@@ -153,7 +153,7 @@ namespace PelroTix.ResourcesStatisticsPlugin.ViewModels
 
             {
                 // 購読
-                var cd = subject.Throttle(TimeSpan.FromMilliseconds(100))
+                disposables_.Add(subject.Throttle(TimeSpan.FromMilliseconds(100))
                     .Subscribe(amount =>
                     {
                         // 折れ線の範囲を新しい点から計算し直す
@@ -195,8 +195,7 @@ namespace PelroTix.ResourcesStatisticsPlugin.ViewModels
                                 axisY.Reset();
                                 model.InvalidatePlot(false);
                             });
-                    });
-                disposables_.Add(cd);
+                    }));
             }
 
             // グラフを更新
