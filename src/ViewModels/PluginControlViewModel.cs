@@ -71,8 +71,8 @@ namespace PelroTix.ResourcesStatisticsPlugin.ViewModels
         {
             get
             {
-                var asm = Assembly.GetExecutingAssembly().GetName().Version;
-                return string.Format("{0}.{1}.{2}", asm.Major, asm.Minor, asm.Build);
+                var version = Assembly.GetExecutingAssembly().GetName().Version;
+                return string.Format("{0}.{1}.{2}", version.Major, version.Minor, version.Build);
             }
         }
 

@@ -39,8 +39,8 @@ namespace PelroTix.ResourcesStatisticsPlugin.Models.Updating
 
             // 1行目が最新のバージョン
             var latest = Version.Parse(new StringReader(text).ReadLine() ?? string.Empty);
-            var asm = Assembly.GetExecutingAssembly().GetName().Version;
-            if (latest <= new Version(asm.Major, asm.Minor, asm.Build))
+            var version = Assembly.GetExecutingAssembly().GetName().Version;
+            if (latest <= new Version(version.Major, version.Minor, version.Build))
             {
                 return false;
             }
