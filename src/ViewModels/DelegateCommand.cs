@@ -28,7 +28,8 @@ namespace PelroTix.ResourcesStatisticsPlugin.ViewModels
         public Boolean CanExecute(object parameter)
         {
             // With no CanExecuteHandler, the command is always executable.
-            var h = this.CanExecuteHandler; return h == null || h(parameter);
+            var h = this.CanExecuteHandler;
+            return h == null || h(parameter);
         }
 
 
